@@ -11,7 +11,7 @@ namespace SharedTournamentDeck
 	/// </summary>
 	public class SharedTournamentDeckDuelist : ComponentBase, IDisposable
 	{
-		[Inject] IPersistentComponentState ApplicationState { get; set; }
+		[Inject] PersistentComponentState ApplicationState { get; set; }
 		[Inject] ITournamentService _tournamentService { get; set; }
 		[Inject] IImageService _imageService { get; set; }
 		[Parameter] public int id { get; set; }

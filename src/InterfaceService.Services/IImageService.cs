@@ -1,0 +1,7 @@
+namespace InterfaceService.Services
+{
+	public interface IImageService
+	{
+		string DecodeFileAvatarUrl(string url);
+	}
+}

@@ -1,0 +1,8 @@
+namespace ZENRETIA2.Shared
+{
+	public class Duelist
+	{
+		public int DeckId { get; set; }
+		public CustomUser CustomUser { get; set; }
+	}
+}
