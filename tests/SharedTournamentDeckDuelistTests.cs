@@ -1,7 +1,10 @@
 using Bunit;
 using Bunit.TestDoubles;
 using InterfaceService.Services;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using SharedTournamentDeck;
 using Xunit;
 using ZENRETIA2.Shared;
@@ -79,6 +82,55 @@ public class SharedTournamentDeckDuelistTests : BunitContext
 		render.WaitForAssertion(() => Assert.Contains("Tất cả người chơi đã nộp Deck", render.Find("h5").TextContent));
 		Assert.DoesNotContain(render.FindAll("h3"), h => h.TextContent.StartsWith("Số Deck"));
 		Assert.Single(render.FindAll(".fa-check-circle"));
+	}
+
+	static TournamentDeckModel Tournament() => new TournamentDeckModel
+	{
+		TotalCompetitor = 2,
+		SubmitedDuelist = { Player(42, "An") },
+		NonSubmitedDuelist = { Player(5, "Binh") }
+	};
+
+	[Fact]
+	public async Task PrerendersTheDataAndPersistsModelAndId()
+	{
+		tournaments.Result.SetResult(Tournament());
+		await using var prerenderer = new HtmlRenderer(Services, NullLoggerFactory.Instance);
+		var html = await prerenderer.Dispatcher.InvokeAsync(async () => (await prerenderer.RenderComponentAsync<SharedTournamentDeckDuelist>(
+			ParameterView.FromDictionary(new Dictionary<string, object> { ["id"] = 7 }))).ToHtmlString());
+		Assert.Contains("Số Deck đã nộp: 1/2", html);
+
+		state.TriggerOnPersisting();
+		Assert.True(state.TryTake<TournamentDeckModel>("model", out var model));
+		Assert.Equal(42, model.SubmitedDuelist[0].DeckId);
+		Assert.True(state.TryTake<int>("id", out var id));
+		Assert.Equal(7, id);
+	}
+
+	[Fact]
+	public async Task ADisposedComponentIsNotAskedToPersist()
+	{
+		tournaments.Result.SetResult(Tournament());
+		Render<SharedTournamentDeckDuelist>(p => p.Add(c => c.id, 7));
+		await DisposeComponentsAsync();
+
+		state.TriggerOnPersisting();
+		Assert.False(state.TryTake<int>("id", out _));
+	}
+
+	[Fact]
+	public void RestoresPersistedStateWithoutTheServiceButFetchesWhenAKeyIsMissing()
+	{
+		state.Persist("model", Tournament());
+		state.Persist("id", 7);
+		var restored = Render<SharedTournamentDeckDuelist>(p => p.Add(c => c.id, 7));
+		Assert.Empty(tournaments.AskedIds);
+		Assert.Equal("Số Deck đã nộp: 1/2", restored.Find("h3").TextContent);
+		Assert.Contains("Binh", restored.Find(".col-md-4").TextContent);
+
+		state.Persist("model", Tournament());
+		Render<SharedTournamentDeckDuelist>(p => p.Add(c => c.id, 8));
+		Assert.Equal(new[] { 8 }, tournaments.AskedIds);
 	}
 
 	[Fact]

@@ -146,7 +146,7 @@ namespace SharedTournamentDeck
 
 		/// <summary>
 		/// Runs when state is persisted. The keys come from nameof and must stay equal to the
-		/// literal "model" and "id" read back in OnAfterRenderAsync.
+		/// literal "model" and "id" read back in OnInitializedAsync.
 		/// </summary>
 		Task Persist()
 		{
@@ -156,36 +156,33 @@ namespace SharedTournamentDeck
 			return Task.CompletedTask;
 		}
 
-		protected override async Task OnAfterRenderAsync(bool firstRender)
+		protected override async Task OnInitializedAsync()
 		{
-			if (firstRender)
+			persistingSubscription = ApplicationState.RegisterOnPersisting(Persist);
+			// Both keys must restore. If either is missing the data is fetched again, so a
+			// partial restore is never used.
+			if (!ApplicationState.TryTakeFromJson<TournamentDeckModel>(
+				"model",
+				out var restoredData_model)
+			 || !ApplicationState.TryTakeFromJson<int>(
+			 "id",
+				out var restoredData_id))
 			{
-				persistingSubscription = ApplicationState.RegisterOnPersisting(Persist);
-				// Both keys must restore. If either is missing the data is fetched again, so a
-				// partial restore is never used.
-				if (!ApplicationState.TryTakeFromJson<TournamentDeckModel>(
-					"model",
-					out var restoredData_model)
-				 || !ApplicationState.TryTakeFromJson<int>(
-				 "id",
-					out var restoredData_id))
-				{
-					await GetData();
-				}
-				else
-				{
-					// The restored model replaces the service call, and all derived fields are set
-					// here the same way GetData sets them.
-					_isLoading = false;
-					id = restoredData_id;
-					model = restoredData_model;
-					totalCompetitor = model.TotalCompetitor;
-					SubmitedDuelist = model.SubmitedDuelist;
-					NonSubmitedDuelist = model.NonSubmitedDuelist;
-					loaded = SubmitedDuelist.Count + NonSubmitedDuelist.Count;
-				}
-				StateHasChanged();
+				await GetData();
 			}
+			else
+			{
+				// The restored model replaces the service call, and all derived fields are set
+				// here the same way GetData sets them.
+				_isLoading = false;
+				id = restoredData_id;
+				model = restoredData_model;
+				totalCompetitor = model.TotalCompetitor;
+				SubmitedDuelist = model.SubmitedDuelist;
+				NonSubmitedDuelist = model.NonSubmitedDuelist;
+				loaded = SubmitedDuelist.Count + NonSubmitedDuelist.Count;
+			}
+			StateHasChanged();
 		}
 		public async Task GetData()
 		{
