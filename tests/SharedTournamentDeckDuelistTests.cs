@@ -45,18 +45,20 @@ public class SharedTournamentDeckDuelistTests : BunitContext
 		CustomUser = name == null ? null : new CustomUser { ShowName = name, Image = "avatars/" + name + ".png" }
 	};
 
+	static TournamentDeckModel Tournament() => new TournamentDeckModel
+	{
+		TotalCompetitor = 3,
+		SubmitedDuelist = { Player(42, "An") },
+		NonSubmitedDuelist = { Player(5, "Binh"), Player(6, null) }
+	};
+
 	[Fact]
 	public void ShowsLoadingThenDeckStatusAndScrollsToASubmittedDeck()
 	{
 		var render = Render<SharedTournamentDeckDuelist>(p => p.Add(c => c.id, 7));
 		render.WaitForElement(".row .col.text-center .spinner-border");
 
-		tournaments.Result.SetResult(new TournamentDeckModel
-		{
-			TotalCompetitor = 3,
-			SubmitedDuelist = { Player(42, "An") },
-			NonSubmitedDuelist = { Player(5, "Binh"), Player(6, null) }
-		});
+		tournaments.Result.SetResult(Tournament());
 		render.WaitForAssertion(() => Assert.Empty(render.FindAll(".spinner-border")));
 
 		Assert.Equal(new[] { 7 }, tournaments.AskedIds);
@@ -84,13 +86,6 @@ public class SharedTournamentDeckDuelistTests : BunitContext
 		Assert.Single(render.FindAll(".fa-check-circle"));
 	}
 
-	static TournamentDeckModel Tournament() => new TournamentDeckModel
-	{
-		TotalCompetitor = 2,
-		SubmitedDuelist = { Player(42, "An") },
-		NonSubmitedDuelist = { Player(5, "Binh") }
-	};
-
 	[Fact]
 	public async Task PrerendersTheDataAndPersistsModelAndId()
 	{
@@ -98,7 +93,7 @@ public class SharedTournamentDeckDuelistTests : BunitContext
 		await using var prerenderer = new HtmlRenderer(Services, NullLoggerFactory.Instance);
 		var html = await prerenderer.Dispatcher.InvokeAsync(async () => (await prerenderer.RenderComponentAsync<SharedTournamentDeckDuelist>(
 			ParameterView.FromDictionary(new Dictionary<string, object> { ["id"] = 7 }))).ToHtmlString());
-		Assert.Contains("Số Deck đã nộp: 1/2", html);
+		Assert.Contains("Số Deck đã nộp: 1/3", html);
 
 		state.TriggerOnPersisting();
 		Assert.True(state.TryTake<TournamentDeckModel>("model", out var model));
@@ -125,7 +120,7 @@ public class SharedTournamentDeckDuelistTests : BunitContext
 		state.Persist("id", 7);
 		var restored = Render<SharedTournamentDeckDuelist>(p => p.Add(c => c.id, 7));
 		Assert.Empty(tournaments.AskedIds);
-		Assert.Equal("Số Deck đã nộp: 1/2", restored.Find("h3").TextContent);
+		Assert.Equal("Số Deck đã nộp: 1/3", restored.Find("h3").TextContent);
 		Assert.Contains("Binh", restored.Find(".col-md-4").TextContent);
 
 		state.Persist("model", Tournament());
