@@ -1,6 +1,7 @@
 using System.Text.Json;
 using Example;
 using InterfaceService.Services;
+using Microsoft.Extensions.FileProviders;
 using ZENRETIA2.Shared;
 using ZENRETIA2.Shared.Extension;
 
@@ -16,6 +17,8 @@ ImageExtension.CDNUrl = builder.Configuration["CDNUrl"] ?? ImageExtension.CDNUrl
 var app = builder.Build();
 app.UseAntiforgery();
 app.MapStaticAssets();
+// The stylesheets that the component's markup uses come from npm (package.json), not from wwwroot.
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(Path.Combine(builder.Environment.ContentRootPath, "node_modules")), RequestPath = "/lib" });
 app.MapRazorComponents<App>().AddInteractiveServerRenderMode();
 app.Run();
 
