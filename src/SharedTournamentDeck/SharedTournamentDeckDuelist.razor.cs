@@ -116,7 +116,7 @@ namespace SharedTournamentDeck
 					{
 						// The target element id is built from DeckId and must match the id given
 						// to each submitted deck elsewhere on the page, or the click does nothing.
-						var scrollScript = "document.getElementById('submitedDeck-" + duelist.DeckId.ToString() + "')"
+						var scrollScript = "document.getElementById('submitedDeck-" + duelist.DeckId + "')"
 							+ ".scrollIntoView({behavior:'smooth'})";
 						var user = duelist.CustomUser;
 						var imageLink = user == null ? null : ImageExtension.GetCDNLink(user.Image);
